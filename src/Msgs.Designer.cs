@@ -1,0 +1,54 @@
+using System;
+
+public class Msgs : IDisposable
+{
+    public string cltiName;
+    public System.Resources.ResXResourceSet table;
+
+    public Msgs()
+    {
+
+        var myLoc = System.Globalization.CultureInfo.CurrentCulture.Name;
+
+        cltiName = myLoc;
+
+        if (myLoc == "ja-JP")
+        {
+            this.table = new System.Resources.ResXResourceSet("jp_MessageTable.resx");
+        }
+        else
+        {
+            this.table = new System.Resources.ResXResourceSet("en_MessageTable.resx");
+        }
+
+    }
+
+    //デストラクタ処理
+    private void dx()
+    {
+        if (table != null)
+        {
+            table.Dispose();
+        }
+    }
+
+    public string getMsg(string key)
+    {
+        return this.table.GetString(key);
+    }
+
+    protected virtual void Dispose(bool disposing)
+    {
+        if (disposing)
+        {
+            dx();
+        }
+    }
+
+    //オブジェクト破棄
+    public void Dispose()
+    {
+        Dispose(true);
+        GC.SuppressFinalize(this);
+    }
+}
