@@ -447,6 +447,60 @@ namespace PhotoVvd
 			posY_pinned = 0;
 		}
 
+		// 画像の画素のうち輝度が getValPos() 以下のものを、色相と彩度の位置に描く
+		public unsafe void drawCylinder(Bitmap bmp)
+		{
+			int w = pictureBox1.Width;
+			int h = pictureBox1.Height;
+			radius = Math.Min(w, h) / 2 - 2;
+			center_of_top = new Point(w / 2, h / 2);
+			if (frameWorkPen == null)
+			{
+				frameWorkPen = new Pen(Color.Gray, 1f);
+				guidePen = new Pen(Color.Yellow, 1f);
+				arrowPen = new Pen(Color.Red, 2f);
+				arrowPen.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
+			}
+			obmp = new Bitmap(w, h, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			rect = new Rectangle(0, 0, w, h);
+			bmpData = obmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, obmp.PixelFormat);
+			ptr = bmpData.Scan0;
+			data = (byte*)(void*)ptr;
+			Stride = bmpData.Stride;
+			int valPos = getValPos();
+			double armlen = 0.0;
+			System.Drawing.Imaging.BitmapData src = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height),
+				System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			for (int j = 0; j < src.Height; j++)
+			{
+				byte* p = (byte*)(void*)src.Scan0 + j * src.Stride;
+				for (int i = 0; i < src.Width; i++, p += 3)
+				{
+					if (p[0] + p[1] + p[2] > valPos * 3)
+					{
+						continue;
+					}
+					Module1.vvd_RGBTopInCircle(p[2], p[1], p[0]);
+					double x = Module1.vvd_PointInCylinder_x;
+					double y = Module1.vvd_PointInCylinder_y;
+					armlen = Math.Max(armlen, Math.Sqrt(x * x + y * y));
+					setRGBtoView(Module1.vvd_RR, (int)x, -(int)y, p[2], p[1], p[0]);
+				}
+			}
+			bmp.UnlockBits(src);
+			obmp.UnlockBits(bmpData);
+			Module1.vvd_armlen = (int)armlen;
+			IDisposable old = pictureBox1.Image;
+			// libgdiplus does not paint a 24-bit image in a PictureBox, so a 32-bit copy is shown.
+			pictureBox1.Image = new Bitmap(obmp);
+			if (old != null)
+			{
+				old.Dispose();
+			}
+			shown = true;
+			writeDetail();
+		}
+
 		private unsafe void setRGBtoView(double r, int x, int y, int R, int G, int B)
 		{
 			int num = (int)(center_of_top.X + radius * x / r);
@@ -470,6 +524,7 @@ namespace PhotoVvd
 			int stride = bitmapData.Stride;
             Point parameter = new Point((int)getDispParamInRect(2), (int)getDispParamInRect(3));
             Point parameter2 = new Point((int)getDispParamInRect(0), (int)getDispParamInRect(1));
+            blen = Math.Sqrt(Math.Pow(parameter2.X - center_of_top.X, 2) + Math.Pow(parameter2.Y - center_of_top.Y, 2));
             drawLineX(parameter2, parameter);
             if (fc == 1)
             {

@@ -324,6 +324,54 @@ namespace PhotoVvd
             this.posY_pinned = 0;
         }
 
+        // Each pixel of the image is drawn where setPosOnCylinder places its colour: x across, value
+        // up.
+        public unsafe void drawCylinder(Bitmap bmp)
+        {
+            int w = this.pictureBox1.Width;
+            int h = this.pictureBox1.Height;
+            this.tl_of_bottom.Y = h / 10 / 2;
+            this.radius = Math.Min(w - this.valPosBtn.Width * 2, h - this.tl_of_bottom.Y * 2) / 2;
+            this.w_h = this.radius * 2;
+            this.tl_of_bottom.X = (w - this.valPosBtn.Width - this.w_h) / 2;
+            if (this.frameWorkPen == null)
+            {
+                this.frameWorkPen = new Pen(Color.Gray, 1f);
+                this.guidePen = new Pen(Color.Yellow, 1f);
+                this.arrowPen = new Pen(Color.Red, 2f);
+                this.arrowPen.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
+            }
+            this.obmp = new Bitmap(w, h, PixelFormat.Format24bppRgb);
+            this.rect = new Rectangle(0, 0, w, h);
+            this.bmpData = this.obmp.LockBits(this.rect, ImageLockMode.ReadWrite, this.obmp.PixelFormat);
+            this.ptr = this.bmpData.Scan0;
+            this.data = (byte*)this.ptr.ToPointer();
+            this.Stride = this.bmpData.Stride;
+            BitmapData src = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            for (int j = 0; j < src.Height; j++)
+            {
+                byte* p = (byte*)src.Scan0.ToPointer() + j * src.Stride;
+                for (int i = 0; i < src.Width; i++, p += 3)
+                {
+                    Module1.vvd_RGBTopInCircle(p[2], p[1], p[0]);
+                    int x = this.w_h / 2 + (int)((double)this.radius * Module1.vvd_PointInCylinder_x / Module1.vvd_RR) + this.tl_of_bottom.X;
+                    int y = (int)((double)this.tl_of_bottom.Y + (double)this.w_h - (double)this.w_h * Module1.vvd_PointInCylinder_z / Module1.vvd_depthOfCube);
+                    byte* q = this.data + y * this.Stride + x * 3;
+                    q[0] = p[0];
+                    q[1] = p[1];
+                    q[2] = p[2];
+                }
+            }
+            bmp.UnlockBits(src);
+            this.obmp.UnlockBits(this.bmpData);
+            ((IDisposable)this.pictureBox1.Image)?.Dispose();
+            // libgdiplus does not paint a 24-bit image in a PictureBox, so a 32-bit copy is shown.
+            this.pictureBox1.Image = new Bitmap(this.obmp);
+            this.shown = true;
+            this.valPosBtn.Visible = true;
+            this.writeDetail();
+        }
+
         private void pictureBox1_MouseEnter(object sender, EventArgs e)
         {
             this.startPoint1.X = 0;
@@ -450,8 +498,8 @@ namespace PhotoVvd
             Point point2 = new Point((int)this.getDispParamInRect(2), (int)this.getDispParamInRect(3));
             // Screen y grows downward, so subtracting from w_h turns the drag end and start into
             // heights measured up from the bottom of the frame.
-            int y1 = this.w_h - this.curPoint.Y;
-            int y2 = this.w_h - this.FirstP.Y;
+            int y1 = this.w_h - point2.Y;
+            int y2 = this.w_h - point1.Y;
             // Both drag heights are scaled from the w_h pixel span to the cube depth; for example
             // with w_h 160, depth 255 and tl_of_bottom.Y 8, a drag start at y 100 gives (8 + 60) *
             // 255 / 160 = 108.
