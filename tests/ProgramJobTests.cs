@@ -77,6 +77,9 @@ namespace PhotoVvd.Tests
             {
                 SideView sv = f.cp2.sv;
                 Assert.InRange(Module1.vvd_armlen, 254, 255);
+                // The cursor is warped onto the view, so the window is kept on the screen.
+                f.cp2.Location = Point.Empty;
+                Application.DoEvents();
                 PictureBox overlay = (PictureBox)Field(sv, "pictureBox2");
                 Cursor.Position = overlay.PointToScreen(new Point(0, overlay.Height / 2));
                 Call(sv, "valPosBtn_MouseDown", null, At(0, 0));
