@@ -100,7 +100,7 @@ namespace PhotoVvd
         private void restore(bool renew)
         {
             this.single.undoStack.Clear();
-            this.setWorkBmp(this.openedBmp.Clone(new Rectangle(0, 0, this.openedBmp.Width, this.openedBmp.Height), PixelFormat.Format24bppRgb), renew);
+            this.setWorkBmp(SingleView.copy(this.openedBmp), renew);
         }
 
         private void setWorkBmp(Bitmap bmp, bool renew)

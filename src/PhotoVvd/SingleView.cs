@@ -33,7 +33,7 @@ namespace PhotoVvd
             return (MyForm)Application.OpenForms["MyForm"];
         }
 
-        private static Bitmap copy(Bitmap bmp)
+        public static Bitmap copy(Bitmap bmp)
         {
             return bmp.Clone(new Rectangle(0, 0, bmp.Width, bmp.Height), bmp.PixelFormat);
         }
