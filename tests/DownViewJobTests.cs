@@ -98,14 +98,17 @@ namespace PhotoVvd.Tests
         }
 
         [Theory]
-        [InlineData("辺縁伸長ToolStripMenuItem1", 183, 83, 83)]
-        [InlineData("中心伸長ToolStripMenuItem1", 117, 117, 117)]
-        [InlineData("辺縁圧縮ToolStripMenuItem1", 133, 108, 108)]
-        [InlineData("中心圧縮ToolStripMenuItem1", 218, 66, 66)]
-        public void SaturationEdgeAndCentreWorkAboutTheDraggedCircle(string item, int r, int g, int b)
+        [InlineData("辺縁伸長ToolStripMenuItem1", 0, 183, 83, 83)]
+        [InlineData("中心伸長ToolStripMenuItem1", 0, 117, 117, 117)]
+        [InlineData("辺縁圧縮ToolStripMenuItem1", 0, 133, 108, 108)]
+        [InlineData("中心圧縮ToolStripMenuItem1", 0, 218, 66, 66)]
+        [InlineData("辺縁伸長ToolStripMenuItem1", -0.5, 255, 32, 32)]
+        [InlineData("辺縁圧縮ToolStripMenuItem1", -0.5, 117, 117, 117)]
+        public void SaturationEdgeAndCentreWorkAboutTheDraggedCircle(string item, double dx, int r, int g, int b)
         {
-            // The drag ends half a radius from the centre: the circle of chroma 127.5.
-            Color[] px = Edit(item, 0, 0, 1, reddish);
+            // The drag ends half a radius from the centre, the circle of chroma 127.5, or on the
+            // centre itself, the smallest circle.
+            Color[] px = Edit(item, dx, 0, 1, reddish);
             Near(Color.FromArgb(r, g, b), px[0]);
         }
     }

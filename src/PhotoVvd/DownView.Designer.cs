@@ -1036,7 +1036,7 @@ namespace PhotoVvd
                 {
                     int num51 = endPtoCenter.X * endPtoCenter.X;
                     int num52 = (int)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num51));
-                    Point point7 = new Point(endPtoCenter.X * radius / num52, endPtoCenter.Y * radius / num52);
+                    Point point7 = num52 == 0 ? Point.Empty : new Point(endPtoCenter.X * radius / num52, endPtoCenter.Y * radius / num52);
                     graphics.DrawLine(arrowPen, endP.X, endP.Y, center_of_top.X + point7.X,
                                     center_of_top.Y + point7.Y);
                     int num53 = num52 * 2;
@@ -1055,7 +1055,7 @@ namespace PhotoVvd
                 {
                     int num57 = endPtoCenter.X * endPtoCenter.X;
                     int num58 = (int)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num57));
-                    Point point8 = new Point(endPtoCenter.X * radius / num58, endPtoCenter.Y * radius / num58);
+                    Point point8 = num58 == 0 ? Point.Empty : new Point(endPtoCenter.X * radius / num58, endPtoCenter.Y * radius / num58);
                     Point point9 = new Point(center_of_top.X + point8.X, center_of_top.Y + point8.Y);
                     graphics.DrawLine(arrowPen, point9.X, point9.Y, endP.X, endP.Y);
                     int num59 = num58 * 2;
