@@ -90,6 +90,21 @@ namespace PhotoVvd.Tests
         }
 
         [Fact]
+        public void ARightClickInADragModeOnlyOpensTheMenu()
+        {
+            MyForm f = Open(Image(1, reddish));
+            try
+            {
+                DownView dv = f.cp2.dv;
+                Click(dv, "色相移動ToolStripMenuItem");
+                RightClick(dv, dv.center_of_top.X + dv.radius / 2, dv.center_of_top.Y);
+                Assert.Empty(f.single.undoStack);
+                Assert.NotEqual(0, dv.m_Mode);
+            }
+            finally { Close(f); }
+        }
+
+        [Fact]
         public void SaturationPartialResizeScalesOnlyHuesNearTheDrag()
         {
             Color[] px = Edit("彩度部分伸縮ToolStripMenuItem", 0.5, 0, 2, reddish, cyanish);

@@ -93,6 +93,14 @@ namespace PhotoVvd.Tests
             Call(view, "pictureBox1_MouseUp", null, At(x1, y1));
         }
 
+        // A right-button click over a view's picture, as opening its menu there makes it.
+        public static void RightClick(object view, int x, int y)
+        {
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Right, 1, x, y, 0);
+            Call(view, "pictureBox1_MouseDown", null, e);
+            Call(view, "pictureBox1_MouseUp", null, e);
+        }
+
         // Each channel of the pixel is within 1 of the expected colour (rounding).
         public static void Near(Color expected, Color actual)
         {

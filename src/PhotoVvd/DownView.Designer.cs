@@ -799,7 +799,7 @@ namespace PhotoVvd
 
 		private void pictureBox1_MouseDown(object sender, MouseEventArgs e)
 		{
-			if (m_Mode != 0)
+			if (m_Mode != 0 && e.Button == MouseButtons.Left)
 			{
 				mousePress = true;
 				Point point = new Point(e.X, e.Y);

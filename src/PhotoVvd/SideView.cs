@@ -419,8 +419,8 @@ namespace PhotoVvd
                 case 5:
                 case 6:
                 case 7:
-                    // Leaving the control cancels the drag, and no edit is applied because MouseUp
-                    // will see mousePress false only after a new press.
+                    // Leaving the control cancels the drag: MouseUp then finds mousePress false and
+                    // applies no edit.
                     this.mousePress = false;
                     if (this.curPoint.X != 0 || this.curPoint.Y != 0)
                     {
@@ -443,6 +443,9 @@ namespace PhotoVvd
                 case 5:
                 case 6:
                 case 7:
+                    // Only the left button drags; a right press opens the menu.
+                    if (e.Button != MouseButtons.Left)
+                        break;
                     this.mousePress = true;
                     this.FirstP = new Point(e.X, e.Y);
                     break;
@@ -460,6 +463,8 @@ namespace PhotoVvd
                 case 5:
                 case 6:
                 case 7:
+                    if (!this.mousePress)
+                        break;
                     this.mousePress = false;
                     // A nonzero curPoint means a line from an earlier move is on screen, so the
                     // overlay is redrawn before the final line is drawn.
