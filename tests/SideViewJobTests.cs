@@ -86,9 +86,15 @@ namespace PhotoVvd.Tests
                 SideView sv = f.cp2.sv;
                 Call(sv, "updownPinnedPartToolStripMenuItem_Click", null, EventArgs.Empty);
                 // A quarter of the frame up from the pin, and a quarter across: height 63.75, radius 127.5.
-                Drag(sv, sv.posX_pinned, sv.posY_pinned, sv.posX_pinned + sv.w_h / 4, sv.posY_pinned - sv.w_h / 4);
+                int x = sv.posX_pinned, y = sv.posY_pinned;
+                Drag(sv, x, y, x + sv.w_h / 4, y - sv.w_h / 4);
                 Ui.Near(Color.FromArgb(214, 164, 164), f.getBmp(true).GetPixel(1, 1));
                 Assert.Equal(far.ToArgb(), f.getBmp(true).GetPixel(0, 0).ToArgb());
+                // The edit cleared the pin, so the same drag again does nothing until a new pin.
+                Color once = f.getBmp(true).GetPixel(1, 1);
+                Call(sv, "updownPinnedPartToolStripMenuItem_Click", null, EventArgs.Empty);
+                Drag(sv, x, y, x + sv.w_h / 4, y - sv.w_h / 4);
+                Assert.Equal(once.ToArgb(), f.getBmp(true).GetPixel(1, 1).ToArgb());
             }
             finally { Close(f); }
         }

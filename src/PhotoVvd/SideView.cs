@@ -565,6 +565,9 @@ namespace PhotoVvd
             // a Control+click chooses the pinned-part mode 7 in place of the plain value change.
             if ((Module1.GetKeyState(17) & 32768) != 0)
             {
+                // Mode 7 works around the pin, so it is not chosen while no colour is pinned.
+                if (this.posX_pinned == 0 && this.posY_pinned == 0)
+                    return;
                 this.m_Mode = 7;
                 this.pictureBox1.Cursor = Cursors.Cross;
                 // When the panel's typed parameters are not in use, the mode stays set and the
@@ -639,7 +642,7 @@ namespace PhotoVvd
 
         private void updownPinnedPartToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (this.getBmp(true) == null)
+            if (this.getBmp(true) == null || (this.posX_pinned == 0 && this.posY_pinned == 0))
                 return;
             this.pictureBox2Visible();
             this.m_Mode = 7;
