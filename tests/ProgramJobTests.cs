@@ -175,7 +175,8 @@ namespace PhotoVvd.Tests
             finally { Close(f); }
         }
 
-        // A JPEG with an EXIF block holding Make "TestCam" and Model "M1" (little-endian TIFF).
+        // A JPEG with an EXIF block holding Make "TestCam", Model "M1" and a GPS latitude and
+        // longitude whose minutes have the denominator 100 (little-endian TIFF).
         static string cameraJpeg()
         {
             string fn = Path.Combine(Path.GetDirectoryName(Image(1, reddish)), "camera.jpg");
@@ -187,11 +188,19 @@ namespace PhotoVvd.Tests
                 jpeg = ms.ToArray();
             }
             byte[] tiff = {
-                0x49, 0x49, 0x2A, 0, 8, 0, 0, 0, 2, 0,
-                0x0F, 0x01, 2, 0, 8, 0, 0, 0, 38, 0, 0, 0,
+                0x49, 0x49, 0x2A, 0, 8, 0, 0, 0, 3, 0,
+                0x0F, 0x01, 2, 0, 8, 0, 0, 0, 50, 0, 0, 0,
                 0x10, 0x01, 2, 0, 3, 0, 0, 0, (byte)'M', (byte)'1', 0, 0,
+                0x25, 0x88, 4, 0, 1, 0, 0, 0, 58, 0, 0, 0,
                 0, 0, 0, 0,
-                (byte)'T', (byte)'e', (byte)'s', (byte)'t', (byte)'C', (byte)'a', (byte)'m', 0 };
+                (byte)'T', (byte)'e', (byte)'s', (byte)'t', (byte)'C', (byte)'a', (byte)'m', 0,
+                // GPS: latitude 35 deg 4012/100 min, longitude 139 deg 4590/100 min.
+                2, 0,
+                2, 0, 5, 0, 3, 0, 0, 0, 88, 0, 0, 0,
+                4, 0, 5, 0, 3, 0, 0, 0, 112, 0, 0, 0,
+                0, 0, 0, 0,
+                35, 0, 0, 0, 1, 0, 0, 0, 0xAC, 0x0F, 0, 0, 100, 0, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0,
+                139, 0, 0, 0, 1, 0, 0, 0, 0xEE, 0x11, 0, 0, 100, 0, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0 };
             int len = 2 + 6 + tiff.Length;
             using (FileStream fs = File.Create(fn))
             {
@@ -224,6 +233,9 @@ namespace PhotoVvd.Tests
                 Menu(f, 0, 1);
                 Assert.Contains("Make:TestCam", text);
                 Assert.Contains("Model:M1", text);
+                // The hundredths of a minute are shown as seconds: 0.12 min is 7 s, 0.9 min is 54 s.
+                Assert.Contains("Latitude:35°40 7", text);
+                Assert.Contains("Longitude:139°45 54", text);
             }
             finally { Close(f); }
         }

@@ -103,14 +103,13 @@ namespace PhotoVvd
                     tmp = (int)(System.BitConverter.ToUInt32(pi.Value, 0) / System.BitConverter.ToUInt32(pi.Value, 4));
                     int m, s, x;
                     // A minutes denominator of 100 means the minutes carry a fraction and the
-                    // seconds pair is not used. For example, 4012/100 shows minute 40 and second
-                    // 0, because the fractional minutes are dropped rather than turned into
-                    // seconds.
+                    // seconds pair is not used. The fractional minutes are turned into seconds,
+                    // truncated: for example, 4012/100 shows minute 40 and second 7.
                     if (System.BitConverter.ToUInt32(pi.Value, 12) == 100)
                     {
                         x = (int)(System.BitConverter.ToUInt32(pi.Value, 8) / System.BitConverter.ToUInt32(pi.Value, 12));
                         m = x;
-                        s = 0;
+                        s = (int)(System.BitConverter.ToUInt32(pi.Value, 8) % 100 * 60 / 100);
                     }
                     else
                     {
@@ -138,12 +137,12 @@ namespace PhotoVvd
                     tmpL = (int)(System.BitConverter.ToUInt32(pi.Value, 0) / System.BitConverter.ToUInt32(pi.Value, 4));
                     int ml, sl, xl;
                     // A minutes denominator of 100 is handled the same way as for latitude: the
-                    // fractional minutes are truncated and the seconds are shown as 0.
+                    // fractional minutes are turned into truncated seconds.
                     if (System.BitConverter.ToUInt32(pi.Value, 12) == 100)
                     {
                         xl = (int)(System.BitConverter.ToUInt32(pi.Value, 8) / System.BitConverter.ToUInt32(pi.Value, 12));
                         ml = xl;
-                        sl = 0;
+                        sl = (int)(System.BitConverter.ToUInt32(pi.Value, 8) % 100 * 60 / 100);
                     }
                     else
                     {
