@@ -1410,10 +1410,17 @@ class jisColorBmp
         g.DrawString(jiscolorName, font, Brushes.White, x, y+40);
       }
     }
+    g.Dispose();
     
     // The file name is relative, so the image goes to the current working directory. Saving
     // happens only after every cell is drawn.
-    bitmap.Save("jisColorBmp.bmp", ImageFormat.Bmp);
-    bitmap.Dispose();
+    try
+    {
+      bitmap.Save("jisColorBmp.bmp", ImageFormat.Bmp);
+    }
+    finally
+    {
+      bitmap.Dispose();
+    }
   }
 }

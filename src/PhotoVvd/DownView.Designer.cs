@@ -630,7 +630,7 @@ namespace PhotoVvd
 				callVvd(5);
 				doInvalidate(true);
 				parentShow();
-				string value = fOutImage(m_Mode.ToString());
+				string value = fOutImage("5");
 				setfNameToIdx(value);
 				Cursor.Current = Cursors.Default;
 				pictureBox1.Cursor = Cursors.Default;
@@ -1170,6 +1170,7 @@ namespace PhotoVvd
 			{
 				font.Dispose();
 			}
+			pen.Dispose();
 		}
 
 		private void writeDetail()
