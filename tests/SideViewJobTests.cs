@@ -54,7 +54,7 @@ namespace PhotoVvd.Tests
         {
             // Level 127 goes to 191; below it scales by 191/127, above it the rest of the range follows.
             Near(new[] { 150, 228, 255 }, Edit("changeValueToolStripMenuItem", 1, 100, 201, 255));
-            // A right click, or a press whose release comes after the pointer left the view, edits nothing.
+            // A right click, or a press released after the pointer left the view, edits nothing.
             MyForm f = Open(Image(1, grey(100)));
             try
             {
@@ -63,8 +63,7 @@ namespace PhotoVvd.Tests
                 Click(sv, "changeValueToolStripMenuItem");
                 RightClick(sv, x, quarter(sv, 2));
                 Call(sv, "pictureBox1_MouseDown", null, At(x, quarter(sv, 2)));
-                Call(sv, "pictureBox1_MouseLeave", null, EventArgs.Empty);
-                Call(sv, "pictureBox1_MouseUp", null, At(x, quarter(sv, 1)));
+                Call(sv, "pictureBox1_MouseUp", null, At(x, -10));
                 Assert.Equal(new[] { 100 }, values(f, 1));
                 Assert.Empty(f.single.undoStack);
             }

@@ -463,6 +463,10 @@ namespace PhotoVvd
                 case 5:
                 case 6:
                 case 7:
+                    // A release outside the view ends the drag as leaving it does, so no edit is
+                    // applied.
+                    if (!this.pictureBox1.ClientRectangle.Contains(e.Location))
+                        this.pictureBox1_MouseLeave(sender, e);
                     if (!this.mousePress)
                         break;
                     this.mousePress = false;
