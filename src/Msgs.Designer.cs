@@ -24,7 +24,7 @@ public class Msgs : IDisposable
     }
 
     //デストラクタ処理
-    private void dx()
+    private void disposeTable()
     {
         if (table != null)
         {
@@ -41,7 +41,7 @@ public class Msgs : IDisposable
     {
         if (disposing)
         {
-            dx();
+            disposeTable();
         }
     }
 

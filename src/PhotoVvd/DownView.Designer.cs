@@ -1,8 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
-using System.Runtime.ExceptionServices;
-using System.Runtime.InteropServices;
-using Microsoft.VisualBasic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -162,9 +158,9 @@ namespace PhotoVvd
 			}
 		}
 
-		private void dz()
+		private void disposeComponents()
 		{
-			if (!(components == null))
+			if (components != null)
 			{
 				components.Dispose();
 			}
@@ -366,12 +362,12 @@ namespace PhotoVvd
 
 		}
 
-		public Bitmap getBmp([In][MarshalAs(UnmanagedType.U1)] bool part)
+		public Bitmap getBmp(bool part)
 		{
 			return ((MyForm)Application.OpenForms["MyForm"]).getBmp(part);
 		}
 
-		public void doInvalidate([In][MarshalAs(UnmanagedType.U1)] bool part)
+		public void doInvalidate(bool part)
 		{
 			((MyForm)Application.OpenForms["MyForm"]).doInvalidate(part);
 		}
@@ -406,7 +402,6 @@ namespace PhotoVvd
 			return ((MyForm)Application.OpenForms["MyForm"]).cp2.getDispParam(pos);
 		}
 
-		[return: MarshalAs(UnmanagedType.U1)]
 		public bool useDispParam()
 		{
 			return ((MyForm)Application.OpenForms["MyForm"]).cp2.useDispParam();
@@ -623,7 +618,7 @@ namespace PhotoVvd
 
 		private void whiteBalanceToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				Cursor.Current = Cursors.WaitCursor;
@@ -639,7 +634,7 @@ namespace PhotoVvd
 
 		private void rotateHueToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				if ((Module1.GetKeyState(17) & 32768) != 0)
@@ -667,7 +662,7 @@ namespace PhotoVvd
 
 		private void changeSatulationPartiallyToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 2;
@@ -682,7 +677,7 @@ namespace PhotoVvd
 
 		private void splitHueToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 3;
@@ -697,7 +692,7 @@ namespace PhotoVvd
 
 		private void contrastSatulationToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 4;
@@ -712,7 +707,7 @@ namespace PhotoVvd
 
 		private void edgeToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 6;
@@ -727,7 +722,7 @@ namespace PhotoVvd
 
 		private void edge99ToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 7;
@@ -742,7 +737,7 @@ namespace PhotoVvd
 
 		private void center2ToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 8;
@@ -757,7 +752,7 @@ namespace PhotoVvd
 
 		private void center1ToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 9;
@@ -772,7 +767,7 @@ namespace PhotoVvd
 
 		private void rotateHuePartiallyToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 10;
@@ -1220,7 +1215,7 @@ namespace PhotoVvd
 
 		private void 色相部分回転ToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 10;
@@ -1235,7 +1230,7 @@ namespace PhotoVvd
 
 		private void 移動ToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if (!(getBmp(true) == null))
+			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
 				m_Mode = 11;
@@ -1248,14 +1243,13 @@ namespace PhotoVvd
 			}
 		}
 
-		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([In][MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose(bool disposing)
 		{
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
-                    dz();
+                    disposeComponents();
                 }
                 finally
                 {
