@@ -559,7 +559,7 @@ namespace PhotoVvd
             }
             else if (fc == 10)
             {
-                Module1.vvd_Rotate_Hue(start_angle, sweep_angle, 1.0471975511965976, ptr, bitmapData.Width, bitmapData.Height, stride);
+                Module1.vvd_Rotate_Hue(start_angle, sweep_angle, Math.PI / 3.0, ptr, bitmapData.Width, bitmapData.Height, stride);
             }
             else if (fc == 11)
             {
@@ -637,7 +637,7 @@ namespace PhotoVvd
 			if (getBmp(true) != null)
 			{
 				pictureBox2Visible();
-				if ((Module1.GetKeyState(17) & 32768) != 0)
+				if ((Module1.GetKeyState((int)Keys.ControlKey) & 32768) != 0)
 				{
 					m_Mode = 10;
 					pictureBox1.Cursor = Cursors.Cross;
@@ -1079,7 +1079,7 @@ namespace PhotoVvd
                                          num63, -60 - num67, 120);
                         if (num68 > 0)
                         {
-                            double num69 = (1.0471975511965976 - sweep_angle) * 0.5;
+                            double num69 = (Math.PI / 3.0 - sweep_angle) * 0.5;
                             double num70 = num69 * 180.0 / Math.PI;
                             int num64 = radius * 2;
                             graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, num64,
@@ -1088,7 +1088,7 @@ namespace PhotoVvd
                         }
                         else
                         {
-                            double num71 = -((sweep_angle + 1.0471975511965976) * 0.5);
+                            double num71 = -((sweep_angle + Math.PI / 3.0) * 0.5);
                             double num72 = num71 * 180.0 / Math.PI;
                             int num65 = radius * 2;
                             graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, num65,

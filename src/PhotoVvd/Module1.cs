@@ -260,10 +260,10 @@ namespace PhotoVvd
             });
         }
 
-        // Win32 の GetKeyState の代わり（Mono には user32 がない）：17 (Control) が押されていれば上位ビット 0x8000。
+        // Win32 の GetKeyState の代わり（Mono には user32 がない）：Keys.ControlKey が押されていれば上位ビット 0x8000。
         public static int GetKeyState(int key)
         {
-            return key == 17 && (Control.ModifierKeys & Keys.Control) != 0 ? 0x8000 : 0;
+            return key == (int)Keys.ControlKey && (Control.ModifierKeys & Keys.Control) != 0 ? 0x8000 : 0;
         }
     }
 }

@@ -565,9 +565,9 @@ namespace PhotoVvd
             if (this.getBmp(true) == null)
                 return;
             this.pictureBox2Visible();
-            // Virtual key 17 is Control, and the high bit of GetKeyState means it is held down, so
-            // a Control+click chooses the pinned-part mode 7 in place of the plain value change.
-            if ((Module1.GetKeyState(17) & 32768) != 0)
+            // The high bit of GetKeyState means the Control key is held down, so a Control+click
+            // chooses the pinned-part mode 7 in place of the plain value change.
+            if ((Module1.GetKeyState((int)Keys.ControlKey) & 32768) != 0)
             {
                 // Mode 7 works around the pin, so it is not chosen while no colour is pinned.
                 if (this.posX_pinned == 0 && this.posY_pinned == 0)
