@@ -117,7 +117,7 @@ namespace PhotoVvd
 
 		public Pen arrowPen;
 
-		public Point ep2;
+		public Point endOnStartLine;
 
 		public Point startPtoCenter;
 
@@ -460,7 +460,7 @@ namespace PhotoVvd
 			rect = new Rectangle(0, 0, w, h);
 			bmpData = obmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, obmp.PixelFormat);
 			ptr = bmpData.Scan0;
-			data = (byte*)(void*)ptr;
+			data = (byte*)ptr.ToPointer();
 			Stride = bmpData.Stride;
 			int valPos = getValPos();
 			double armlen = 0.0;
@@ -468,7 +468,7 @@ namespace PhotoVvd
 				System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 			for (int j = 0; j < src.Height; j++)
 			{
-				byte* p = (byte*)(void*)src.Scan0 + j * src.Stride;
+				byte* p = (byte*)src.Scan0.ToPointer() + j * src.Stride;
 				for (int i = 0; i < src.Width; i++, p += 3)
 				{
 					if (p[0] + p[1] + p[2] > valPos * 3)
@@ -498,29 +498,27 @@ namespace PhotoVvd
 
 		private unsafe void setRGBtoView(double r, int x, int y, int R, int G, int B)
 		{
-			int num = (int)(center_of_top.X + radius * x / r);
-			int num2 = (int)(center_of_top.Y + radius * y / r);
-			int num3 = num * 3;
-			byte* intPtr = data + num2 * Stride + num3;
-			*intPtr = (byte)B;
-			intPtr[1] = (byte)G;
-			intPtr[2] = (byte)R;
+			int px = (int)(center_of_top.X + radius * x / r);
+			int py = (int)(center_of_top.Y + radius * y / r);
+			byte* p = data + py * Stride + px * 3;
+			p[0] = (byte)B;
+			p[1] = (byte)G;
+			p[2] = (byte)R;
 		}
 
 		private unsafe void callVvd(int fc)
 		{
 			pushBmp();
 			Bitmap bitmap = getBmp(true);
-			Rectangle value = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
-			System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(value, 
+			Rectangle rect = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
+			System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(rect, 
                 System.Drawing.Imaging.ImageLockMode.ReadWrite, bitmap.PixelFormat);
-			IntPtr scan = bitmapData.Scan0;
-			byte* ptr = (byte*)(void*)scan;
+			byte* ptr = (byte*)bitmapData.Scan0.ToPointer();
 			int stride = bitmapData.Stride;
-            Point parameter = new Point((int)getDispParamInRect(2), (int)getDispParamInRect(3));
-            Point parameter2 = new Point((int)getDispParamInRect(0), (int)getDispParamInRect(1));
-            blen = Math.Sqrt(Math.Pow(parameter2.X - center_of_top.X, 2) + Math.Pow(parameter2.Y - center_of_top.Y, 2));
-            drawLineX(parameter2, parameter);
+            Point endP = new Point((int)getDispParamInRect(2), (int)getDispParamInRect(3));
+            Point startP = new Point((int)getDispParamInRect(0), (int)getDispParamInRect(1));
+            blen = Math.Sqrt(Math.Pow(startP.X - center_of_top.X, 2) + Math.Pow(startP.Y - center_of_top.Y, 2));
+            drawLineX(startP, endP);
             if (fc == 1)
             {
                 Module1.vvd_Rotate_Hue(0.0, sweep_angle, 0.0, ptr, bitmapData.Width, bitmapData.Height, stride);
@@ -572,10 +570,10 @@ namespace PhotoVvd
 			clear_pos_pinned_sv();
 		}
 
-		private void doWithParam(int Mode)
+		private void doWithParam(int mode)
 		{
 			Cursor.Current = Cursors.WaitCursor;
-			callVvd(Mode);
+			callVvd(mode);
 			doInvalidate(true);
 			parentShow();
 			Cursor.Current = Cursors.Default;
@@ -797,22 +795,17 @@ namespace PhotoVvd
 			if (m_Mode != 0 && e.Button == MouseButtons.Left)
 			{
 				mousePress = true;
-				Point point = new Point(e.X, e.Y);
-				curPoint = point;
+				curPoint = new Point(e.X, e.Y);
 				FirstP = curPoint;
-				Point point2 = center_of_top;
 				drawLineX(FirstP, curPoint);
 
-                double num = curPoint.X - point2.X;
-				desi_x = num;
-				desi_x0 = num;
-				double num2 = curPoint.Y - point2.Y;
-				desi_y = num2;
-				desi_y0 = num2;
+                desi_x = curPoint.X - center_of_top.X;
+				desi_x0 = desi_x;
+				desi_y = curPoint.Y - center_of_top.Y;
+				desi_y0 = desi_y;
 
-                double num3 = Math.Sqrt(desi_x*desi_x + num2 * num2);
-				blen = num3;
-				len = num3;
+                blen = Math.Sqrt(desi_x*desi_x + desi_y * desi_y);
+				len = blen;
 			}
 		}
 
@@ -820,8 +813,7 @@ namespace PhotoVvd
 		{
 			if (mousePress)
 			{
-				Point point = new Point(e.X, e.Y);
-				curPoint = point;
+				curPoint = new Point(e.X, e.Y);
 				drawLineX(FirstP, curPoint);
 			}
 		}
@@ -834,14 +826,11 @@ namespace PhotoVvd
 				Cursor.Current = Cursors.WaitCursor;
 				if (curPoint.X != 0 || curPoint.Y != 0)
 				{
-					Point point = new Point(0, 0);
-					Point point2 = new Point(0, 0);
-					drawLineX(point2, point);
+					drawLineX(new Point(0, 0), new Point(0, 0));
 					curPoint.X = 0;
 					curPoint.Y = 0;
 				}
-				Point firstP = new Point(e.X, e.Y);
-				curPoint = firstP;
+				curPoint = new Point(e.X, e.Y);
 				drawLineX(FirstP, curPoint);
 				callVvd(m_Mode);
 				doInvalidate(true);
@@ -859,9 +848,7 @@ namespace PhotoVvd
 			mousePress = false;
 			if (curPoint.X != 0 || curPoint.Y != 0)
 			{
-				Point point = new Point(0, 0);
-				Point point2 = new Point(0, 0);
-				drawLineX(point2, point);
+				drawLineX(new Point(0, 0), new Point(0, 0));
 				curPoint.X = 0;
 				curPoint.Y = 0;
 			}
@@ -898,54 +885,42 @@ namespace PhotoVvd
 		{
 			if (startP.X != 0 || startP.Y != 0 || endP.X != 0 || endP.Y != 0)
 			{
-                Point point = center_of_top;
-                desi_x = (double)endP.X - (double)point.X;
-                double num = (double)endP.Y - (double)point.Y;
-                desi_y = num;
-                double num2 = Math.Sqrt(desi_x * desi_x + num * num);
-                len = num2;
-                double num3 = blen;
-                rat = num2 / num3;
-                vP.X = (int)(num3 * Module1.vvd_depthOfCube / (double)radius);
-                vP.Y = (int)(len * Module1.vvd_depthOfCube / (double)radius);
+                desi_x = endP.X - center_of_top.X;
+                desi_y = endP.Y - center_of_top.Y;
+                len = Math.Sqrt(desi_x * desi_x + desi_y * desi_y);
+                rat = len / blen;
+                vP.X = (int)(blen * Module1.vvd_depthOfCube / radius);
+                vP.Y = (int)(len * Module1.vvd_depthOfCube / radius);
                 pictureBox2.Refresh();
                 Graphics graphics = pictureBox2.CreateGraphics();
-                Point point2 = new Point(startP.X - center_of_top.X, startP.Y - center_of_top.Y);
-                startPtoCenter = point2;
-                Point point3 = new Point(endP.X - center_of_top.X, endP.Y - center_of_top.Y);
-                endPtoCenter = point3;
+                startPtoCenter = new Point(startP.X - center_of_top.X, startP.Y - center_of_top.Y);
+                endPtoCenter = new Point(endP.X - center_of_top.X, endP.Y - center_of_top.Y);
                 if (startPtoCenter.X == 0)
                 {
                     startPtoCenter.X = 1;
                 }
-                int num4 = endPtoCenter.X * startPtoCenter.Y;
-                Point point4 = new Point(endPtoCenter.X, num4 / startPtoCenter.X);
-                ep2 = point4;
-                showParam((double)startPtoCenter.X / (double)radius,
-                    (double)(-startPtoCenter.Y) / (double)radius,
-                    (double)endPtoCenter.X / (double)radius,
-                    (double)(-endPtoCenter.Y) / (double)radius, 0, 0, 0);
+                endOnStartLine = new Point(endPtoCenter.X, endPtoCenter.X * startPtoCenter.Y / startPtoCenter.X);
+                showParam(startPtoCenter.X / (double)radius,
+                    -startPtoCenter.Y / (double)radius,
+                    endPtoCenter.X / (double)radius,
+                    -endPtoCenter.Y / (double)radius, 0, 0, 0);
 
-                int num17 = m_Mode;
-                if (num17 == 1)
+                if (m_Mode == 1)
                 {
-                    Point parameter2 = startPtoCenter;
-                    Point parameter3 = endPtoCenter;
-                    comp2Vectors(parameter2, parameter3);
-                    int num18 = (int)(start_angle * 180.0 / Math.PI);
-                    int num19 = (int)(sweep_angle * 180.0 / Math.PI);
-                    int num20 = radius * 2 + 2;
+                    comp2Vectors(startPtoCenter, endPtoCenter);
+                    int startDeg = (int)(start_angle * 180.0 / Math.PI);
+                    int sweepDeg = (int)(sweep_angle * 180.0 / Math.PI);
+                    int diameter = radius * 2 + 2;
                     graphics.DrawArc(arrowPen, center_of_top.X - radius - 1,
-                        center_of_top.Y - radius - 1, num20, num20, -num18, -num19);
+                        center_of_top.Y - radius - 1, diameter, diameter, -startDeg, -sweepDeg);
                 }
-                else if (num17 == 2)
+                else if (m_Mode == 2)
                 {
-                    endPtoCenter = ep2;
+                    endPtoCenter = endOnStartLine;
                     graphics.DrawLine(arrowPen, startP.X, startP.Y,
                         endPtoCenter.X + center_of_top.X, endPtoCenter.Y + center_of_top.Y);
-                    int num21 = endPtoCenter.X * endPtoCenter.X;
-                    float num22 = (float)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num21));
-                    float num23 = (float)(((double)(float)radius / (double)num22 - 1.0) / 5.0);
+                    float endLen = (float)Math.Sqrt(endPtoCenter.X * endPtoCenter.X + endPtoCenter.Y * endPtoCenter.Y);
+                    float step = (float)((radius / (double)endLen - 1.0) / 5.0);
                     Point[] array = new Point[6]
 					{
 						new Point(0, 0),
@@ -955,157 +930,135 @@ namespace PhotoVvd
 						new Point(0, 0),
 						new Point(0, 0)
 					};
-                    double num24 = 0.0;
-                    int num25 = 0;
+                    double angle = 0.0;
+                    int i = 0;
                     do
                     {
-                        double num26 = Math.Cos(num24);
-                        int num28 = (int)(endPtoCenter.X * num26 - endPtoCenter.Y * Math.Sin(num24));
-                        int num29 = (int)(endPtoCenter.Y * num26 + endPtoCenter.X * Math.Sin(num24));
-                        double num30 = (float)num25 * (double)num23 + 1.0;
-                        Point point5 = new Point((int)((float)center_of_top.X + (float)num28 * num30),
-                            (int)((float)center_of_top.Y + (float)num29 * num30));
-                        array[num25] = point5;
-                        num24 += Math.PI * 2.0 / 20.0;
-                        num25++;
-                    } while (num25 <= 5);
+                        double cos = Math.Cos(angle);
+                        int x = (int)(endPtoCenter.X * cos - endPtoCenter.Y * Math.Sin(angle));
+                        int y = (int)(endPtoCenter.Y * cos + endPtoCenter.X * Math.Sin(angle));
+                        double scale = i * (double)step + 1.0;
+                        array[i] = new Point((int)(center_of_top.X + x * scale),
+                            (int)(center_of_top.Y + y * scale));
+                        angle += Math.PI * 2.0 / 20.0;
+                        i++;
+                    } while (i <= 5);
                     graphics.DrawLines(guidePen, array);
-                    num24 = 0.0;
-                    int num32 = 0;
+                    angle = 0.0;
+                    int j = 0;
                     do
                     {
-                        double num33 = Math.Cos(num24);
-                        int num27 = (int)((double)endPtoCenter.X * num33 -
-                                          (double)endPtoCenter.Y * Math.Sin(num24));
-                        int num35 = (int)((double)endPtoCenter.Y * num33 +
-                                          (double)endPtoCenter.X * Math.Sin(num24));
-                        double num36 = (float)num32 * (double)num23 + 1.0;
-                        Point point5 = new Point((int)((float)center_of_top.X + (float)num27 * num36),
-                                            (int)((float)center_of_top.Y + (float)num35 * num36));
-                        array[num32] = point5;
-                        num24 -= Math.PI * 2.0 / 20.0;
-                        num32++;
-                    } while (num32 <= 5);
+                        double cos = Math.Cos(angle);
+                        int x = (int)(endPtoCenter.X * cos -
+                                          endPtoCenter.Y * Math.Sin(angle));
+                        int y = (int)(endPtoCenter.Y * cos +
+                                          endPtoCenter.X * Math.Sin(angle));
+                        double scale = j * (double)step + 1.0;
+                        array[j] = new Point((int)(center_of_top.X + x * scale),
+                                            (int)(center_of_top.Y + y * scale));
+                        angle -= Math.PI * 2.0 / 20.0;
+                        j++;
+                    } while (j <= 5);
                     graphics.DrawLines(guidePen, array);
                 }
-                else if (num17 == 3)
+                else if (m_Mode == 3)
                 {
-                    graphics.DrawLine(arrowPen, startP.X, startP.Y, ep2.X + center_of_top.X,
-                                    ep2.Y + center_of_top.Y);
+                    graphics.DrawLine(arrowPen, startP.X, startP.Y, endOnStartLine.X + center_of_top.X,
+                                    endOnStartLine.Y + center_of_top.Y);
                     if (startP.X == endP.X && startP.Y == endP.Y)
                     {
                         graphics.DrawLine(guidePen, startP.X, startP.Y, center_of_top.X, center_of_top.Y);
                     }
                     else
                     {
-                        double num37 = Math.Atan2(startP.Y - point.Y, startP.X - point.X);
-                        if (num37 < 0.0)
+                        double angle = Math.Atan2(startP.Y - center_of_top.Y, startP.X - center_of_top.X);
+                        if (angle < 0.0)
                         {
-                            num37 = num37 + Math.PI + Math.PI;
+                            angle = angle + Math.PI + Math.PI;
                         }
 
-                        double num39 = Math.PI - Math.PI / rat;
-                        int num38 = radius * 2;
+                        double spread = Math.PI - Math.PI / rat;
+                        int diameter = radius * 2;
                         graphics.DrawPie(guidePen, center_of_top.X - radius, center_of_top.Y - radius,
-                                 num38, num38, (int)((num37 - num39 * 0.5) * 180.0 / Math.PI),
-                                 (int)(num39 * 180.0 / Math.PI));
+                                 diameter, diameter, (int)((angle - spread * 0.5) * 180.0 / Math.PI),
+                                 (int)(spread * 180.0 / Math.PI));
                     }
                 }
-                else if (num17 == 4)
+                else if (m_Mode == 4)
                 {
-                    graphics.DrawLine(arrowPen, startP.X, startP.Y, ep2.X + center_of_top.X,
-                                    ep2.Y + center_of_top.Y);
-                    int num46 = endPtoCenter.X * endPtoCenter.X;
-                    int num47 = (int)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num46));
-                    int num48 = num47 * 2;
-                    graphics.DrawEllipse(guidePen, center_of_top.X - num47, center_of_top.Y - num47, num48,
-                                        num48);
-                    int num49 = num47 / 2;
-                    graphics.DrawEllipse(guidePen, center_of_top.X - num49, center_of_top.Y - num49, num47,
-                                        num47);
-                    int num50 = num47 + radius;
-                    graphics.DrawEllipse(guidePen, center_of_top.X - (radius + num47) / 2,
-                                        center_of_top.Y - (radius + num47) / 2, num50, num50);
+                    graphics.DrawLine(arrowPen, startP.X, startP.Y, endOnStartLine.X + center_of_top.X,
+                                    endOnStartLine.Y + center_of_top.Y);
+                    int endLen = (int)Math.Sqrt(endPtoCenter.X * endPtoCenter.X + endPtoCenter.Y * endPtoCenter.Y);
+                    graphics.DrawEllipse(guidePen, center_of_top.X - endLen, center_of_top.Y - endLen, endLen * 2,
+                                        endLen * 2);
+                    graphics.DrawEllipse(guidePen, center_of_top.X - endLen / 2, center_of_top.Y - endLen / 2, endLen,
+                                        endLen);
+                    graphics.DrawEllipse(guidePen, center_of_top.X - (radius + endLen) / 2,
+                                        center_of_top.Y - (radius + endLen) / 2, endLen + radius, endLen + radius);
                 }
-                else if (num17 == 6)
+                else if (m_Mode == 6)
                 {
-                    int num51 = endPtoCenter.X * endPtoCenter.X;
-                    int num52 = (int)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num51));
-                    Point point7 = num52 == 0 ? Point.Empty : new Point(endPtoCenter.X * radius / num52, endPtoCenter.Y * radius / num52);
-                    graphics.DrawLine(arrowPen, endP.X, endP.Y, center_of_top.X + point7.X,
-                                    center_of_top.Y + point7.Y);
-                    int num53 = num52 * 2;
-                    graphics.DrawEllipse(guidePen, center_of_top.X - num52, center_of_top.Y - num52, num53,
-                                        num53);
+                    int endLen = (int)Math.Sqrt(endPtoCenter.X * endPtoCenter.X + endPtoCenter.Y * endPtoCenter.Y);
+                    Point rim = endLen == 0 ? Point.Empty : new Point(endPtoCenter.X * radius / endLen, endPtoCenter.Y * radius / endLen);
+                    graphics.DrawLine(arrowPen, endP.X, endP.Y, center_of_top.X + rim.X,
+                                    center_of_top.Y + rim.Y);
+                    graphics.DrawEllipse(guidePen, center_of_top.X - endLen, center_of_top.Y - endLen, endLen * 2,
+                                        endLen * 2);
                 }
-                else if (num17 == 7)
+                else if (m_Mode == 7)
                 {
                     graphics.DrawLine(arrowPen, endP.X, endP.Y, center_of_top.X, center_of_top.Y);
-                    int num54 = endPtoCenter.X * endPtoCenter.X;
-                    int num55 = (int)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num54));
-                    int num56 = num55 * 2;
-                    graphics.DrawEllipse(guidePen, center_of_top.X - num55, center_of_top.Y - num55, num56, num56);
+                    int endLen = (int)Math.Sqrt(endPtoCenter.X * endPtoCenter.X + endPtoCenter.Y * endPtoCenter.Y);
+                    graphics.DrawEllipse(guidePen, center_of_top.X - endLen, center_of_top.Y - endLen, endLen * 2, endLen * 2);
                 }
-                else if (num17 == 8)
+                else if (m_Mode == 8)
                 {
-                    int num57 = endPtoCenter.X * endPtoCenter.X;
-                    int num58 = (int)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num57));
-                    Point point8 = num58 == 0 ? Point.Empty : new Point(endPtoCenter.X * radius / num58, endPtoCenter.Y * radius / num58);
-                    Point point9 = new Point(center_of_top.X + point8.X, center_of_top.Y + point8.Y);
-                    graphics.DrawLine(arrowPen, point9.X, point9.Y, endP.X, endP.Y);
-                    int num59 = num58 * 2;
-                    graphics.DrawEllipse(guidePen, center_of_top.X - num58, center_of_top.Y - num58, num59, num59);
+                    int endLen = (int)Math.Sqrt(endPtoCenter.X * endPtoCenter.X + endPtoCenter.Y * endPtoCenter.Y);
+                    Point rim = endLen == 0 ? Point.Empty : new Point(endPtoCenter.X * radius / endLen, endPtoCenter.Y * radius / endLen);
+                    graphics.DrawLine(arrowPen, center_of_top.X + rim.X, center_of_top.Y + rim.Y, endP.X, endP.Y);
+                    graphics.DrawEllipse(guidePen, center_of_top.X - endLen, center_of_top.Y - endLen, endLen * 2, endLen * 2);
                 }
-                else if (num17 == 9)
+                else if (m_Mode == 9)
                 {
                     graphics.DrawLine(arrowPen, center_of_top.X, center_of_top.Y, endP.X, endP.Y);
-                    int num60 = endPtoCenter.X * endPtoCenter.X;
-                    int num61 = (int)Math.Sqrt((double)(endPtoCenter.Y * endPtoCenter.Y + num60));
-                    int num62 = num61 * 2;
-                    graphics.DrawEllipse(guidePen, center_of_top.X - num61, center_of_top.Y - num61, num62, num62);
+                    int endLen = (int)Math.Sqrt(endPtoCenter.X * endPtoCenter.X + endPtoCenter.Y * endPtoCenter.Y);
+                    graphics.DrawEllipse(guidePen, center_of_top.X - endLen, center_of_top.Y - endLen, endLen * 2, endLen * 2);
                 }
-                else if (num17 == 10)
+                else if (m_Mode == 10)
                 {
-                    Point parameter5 = startPtoCenter;
-                    Point parameter6 = endPtoCenter;
-                    comp2Vectors(parameter5, parameter6);
-                    double num66 = sweep_angle;
-                    if (num66 != 0.0)
+                    comp2Vectors(startPtoCenter, endPtoCenter);
+                    if (sweep_angle != 0.0)
                     {
-                        int num67 = (int)(start_angle * 180.0 / Math.PI);
-                        int num68 = (int)(num66 * 180.0 / Math.PI);
-                        int num63 = radius * 2;
-                        graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, num63,
-                                         num63, -60 - num67, 120);
-                        if (num68 > 0)
+                        int startDeg = (int)(start_angle * 180.0 / Math.PI);
+                        int sweepDeg = (int)(sweep_angle * 180.0 / Math.PI);
+                        int diameter = radius * 2;
+                        graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, diameter,
+                                         diameter, -60 - startDeg, 120);
+                        if (sweepDeg > 0)
                         {
-                            double num69 = (Math.PI / 3.0 - sweep_angle) * 0.5;
-                            double num70 = num69 * 180.0 / Math.PI;
-                            int num64 = radius * 2;
-                            graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, num64,
-                                             num64, (int)(-(num68 + num67) - num70),
-                                             (int)num70);
+                            double edgeDeg = (Math.PI / 3.0 - sweep_angle) * 0.5 * 180.0 / Math.PI;
+                            graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, diameter,
+                                             diameter, (int)(-(sweepDeg + startDeg) - edgeDeg),
+                                             (int)edgeDeg);
                         }
                         else
                         {
-                            double num71 = -((sweep_angle + Math.PI / 3.0) * 0.5);
-                            double num72 = num71 * 180.0 / Math.PI;
-                            int num65 = radius * 2;
-                            graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, num65,
-                                             num65, (int)(-(num68 + num67) - num72),
-                                             (int)num72);
+                            double edgeDeg = -((sweep_angle + Math.PI / 3.0) * 0.5) * 180.0 / Math.PI;
+                            graphics.DrawPie(arrowPen, center_of_top.X - radius, center_of_top.Y - radius, diameter,
+                                             diameter, (int)(-(sweepDeg + startDeg) - edgeDeg),
+                                             (int)edgeDeg);
                         }
                     }
                 }
-                else if (num17 == 11)
+                else if (m_Mode == 11)
                 {
-                    int num73 = endPtoCenter.Y - startPtoCenter.Y;
-                    int num74 = endPtoCenter.X - startPtoCenter.X;
-                    graphics.DrawLine(arrowPen, center_of_top.X, center_of_top.Y, center_of_top.X + num74, center_of_top.Y + num73);
-                    int num75 = radius * 2;
-                    int num76 = center_of_top.Y - radius - startPtoCenter.Y;
-                    int num77 = center_of_top.X - radius - startPtoCenter.X;
-                    graphics.DrawEllipse(arrowPen, endPtoCenter.X + num77, endPtoCenter.Y + num76, num75, num75);
+                    int dy = endPtoCenter.Y - startPtoCenter.Y;
+                    int dx = endPtoCenter.X - startPtoCenter.X;
+                    graphics.DrawLine(arrowPen, center_of_top.X, center_of_top.Y, center_of_top.X + dx, center_of_top.Y + dy);
+                    int diameter = radius * 2;
+                    int top = center_of_top.Y - radius - startPtoCenter.Y;
+                    int left = center_of_top.X - radius - startPtoCenter.X;
+                    graphics.DrawEllipse(arrowPen, endPtoCenter.X + left, endPtoCenter.Y + top, diameter, diameter);
                 }
                 drawFrame(graphics);
 				if (graphics != null)
@@ -1119,15 +1072,10 @@ namespace PhotoVvd
 		{
 			startPtoCenter.Y = -startPtoCenter.Y;
 			endPtoCenter.Y = -endPtoCenter.Y;
-			double num = startPtoCenter.X * 10.0;
-			double x = startPtoCenter.Y * 0.0 + num;
-			double num2 = startPtoCenter.Y * 10.0;
-			double num3 = Math.Atan2(num2 - startPtoCenter.X * 0.0, x);
-			int num4 = startPtoCenter.X * endPtoCenter.X;
-			double y = startPtoCenter.Y * endPtoCenter.Y + num4;
-			double num5 = Math.Atan2(startPtoCenter.X * endPtoCenter.Y - startPtoCenter.Y * endPtoCenter.X, y);
-			start_angle = num3;
-			sweep_angle = num5;
+			double x = startPtoCenter.Y * 0.0 + startPtoCenter.X * 10.0;
+			start_angle = Math.Atan2(startPtoCenter.Y * 10.0 - startPtoCenter.X * 0.0, x);
+			double y = startPtoCenter.Y * endPtoCenter.Y + startPtoCenter.X * endPtoCenter.X;
+			sweep_angle = Math.Atan2(startPtoCenter.X * endPtoCenter.Y - startPtoCenter.Y * endPtoCenter.X, y);
 		}
 
 		private void drawFrame(Graphics g)
@@ -1137,42 +1085,30 @@ namespace PhotoVvd
 			g.DrawString(vvd_armlen.ToString(), font, Brushes.YellowGreen, center_of_top.X - radius, center_of_top.Y - radius);
 			int valPos = getValPos();
 			g.DrawString("< " + valPos, font, Brushes.YellowGreen, center_of_top.X + radius * 3 / 4, center_of_top.Y - radius);
-			Pen pen = new Pen(Color.Yellow, 1f);
-			int num = radius * 2;
-			g.DrawEllipse(frameWorkPen, center_of_top.X - radius, center_of_top.Y - radius, num, num);
-			int num2 = (int)(radius * Module1.vvd_armlen / Module1.vvd_RR);
-			int num3 = num2 * 2;
-			g.DrawEllipse(frameWorkPen, center_of_top.X - num2, center_of_top.Y - num2, num3, num3);
-			int num4 = posX;
-			if (num4 != 0 || posY != 0)
+			int diameter = radius * 2;
+			g.DrawEllipse(frameWorkPen, center_of_top.X - radius, center_of_top.Y - radius, diameter, diameter);
+			int armRadius = (int)(radius * Module1.vvd_armlen / Module1.vvd_RR);
+			g.DrawEllipse(frameWorkPen, center_of_top.X - armRadius, center_of_top.Y - armRadius, armRadius * 2, armRadius * 2);
+			if (posX != 0 || posY != 0)
 			{
-				int num5 = posY;
-				g.DrawLine(frameWorkPen, num4 - 5, num5 - 5, num4 + 5, num5 + 5);
-				num5 = posY;
-				num4 = posX;
-				g.DrawLine(frameWorkPen, num4 + 5, num5 - 5, num4 - 5, num5 + 5);
+				g.DrawLine(frameWorkPen, posX - 5, posY - 5, posX + 5, posY + 5);
+				g.DrawLine(frameWorkPen, posX + 5, posY - 5, posX - 5, posY + 5);
 			}
-			num4 = posX_pinned;
-			if (num4 != 0 || posY_pinned != 0)
+			if (posX_pinned != 0 || posY_pinned != 0)
 			{
-				int y = posY_pinned;
-				g.DrawLine(frameWorkPen, num4 - 5, y, num4 + 5, y);
-				y = posY_pinned;
-				num4 = posX_pinned;
-				g.DrawLine(frameWorkPen, num4, y - 5, num4, y + 5);
+				g.DrawLine(frameWorkPen, posX_pinned - 5, posY_pinned, posX_pinned + 5, posY_pinned);
+				g.DrawLine(frameWorkPen, posX_pinned, posY_pinned - 5, posX_pinned, posY_pinned + 5);
 			}
 			if (font != null)
 			{
 				font.Dispose();
 			}
-			pen.Dispose();
 		}
 
 		private void writeDetail()
 		{
 			Bitmap bitmap = new Bitmap(pictureBox2.Width, pictureBox2.Height);
 			Graphics graphics = Graphics.FromImage(bitmap);
-			Pen pen = null;
 			drawFrame(graphics);
 			IDisposable disposable = pictureBox2.Image;
 			if (disposable != null)
@@ -1184,20 +1120,13 @@ namespace PhotoVvd
 			{
 				graphics.Dispose();
 			}
-			if (pen != null)
-			{
-				pen.Dispose();
-			}
 		}
 
 		public void setPosOnCylinder(Color clr)
 		{
 			Module1.vvd_RGBTopInCircle(clr.R, clr.G, clr.B);
-			double num = radius;
-			int num2 = (int)(num * Module1.vvd_PointInCylinder_x / Module1.vvd_RR);
-			int num3 = (int)(num * Module1.vvd_PointInCylinder_y / Module1.vvd_RR);
-			posX = center_of_top.X + num2;
-			posY = center_of_top.Y - num3;
+			posX = center_of_top.X + (int)(radius * Module1.vvd_PointInCylinder_x / Module1.vvd_RR);
+			posY = center_of_top.Y - (int)(radius * Module1.vvd_PointInCylinder_y / Module1.vvd_RR);
 			writeDetail();
 		}
 
