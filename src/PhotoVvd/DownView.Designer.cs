@@ -280,7 +280,7 @@ namespace PhotoVvd
 			this.彩度伸縮ToolStripMenuItem.Name = "彩度伸縮ToolStripMenuItem";
 			this.彩度伸縮ToolStripMenuItem.Size = new System.Drawing.Size(152, 22);
 			this.彩度伸縮ToolStripMenuItem.Text = "彩度伸縮";
-			this.彩度伸縮ToolStripMenuItem.Click += new System.EventHandler(this.contrastSatulationToolStripMenuItem_Click);
+			this.彩度伸縮ToolStripMenuItem.Click += new System.EventHandler(this.resizeSatulationToolStripMenuItem_Click);
 			// 
 			// 彩度部分伸縮ToolStripMenuItem
 			// 
@@ -324,28 +324,28 @@ namespace PhotoVvd
 			this.辺縁伸長ToolStripMenuItem1.Name = "辺縁伸長ToolStripMenuItem1";
 			this.辺縁伸長ToolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
 			this.辺縁伸長ToolStripMenuItem1.Text = "辺縁伸長";
-			this.辺縁伸長ToolStripMenuItem1.Click += new System.EventHandler(this.edgeToolStripMenuItem_Click);
+			this.辺縁伸長ToolStripMenuItem1.Click += new System.EventHandler(this.edgeExtendToolStripMenuItem_Click);
 			// 
 			// 中心伸長ToolStripMenuItem1
 			// 
 			this.中心伸長ToolStripMenuItem1.Name = "中心伸長ToolStripMenuItem1";
 			this.中心伸長ToolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
 			this.中心伸長ToolStripMenuItem1.Text = "中心伸長";
-			this.中心伸長ToolStripMenuItem1.Click += new System.EventHandler(this.edge99ToolStripMenuItem_Click);
+			this.中心伸長ToolStripMenuItem1.Click += new System.EventHandler(this.centerExtendToolStripMenuItem_Click);
 			// 
 			// 辺縁圧縮ToolStripMenuItem1
 			// 
 			this.辺縁圧縮ToolStripMenuItem1.Name = "辺縁圧縮ToolStripMenuItem1";
 			this.辺縁圧縮ToolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
 			this.辺縁圧縮ToolStripMenuItem1.Text = "辺縁圧縮";
-			this.辺縁圧縮ToolStripMenuItem1.Click += new System.EventHandler(this.center2ToolStripMenuItem_Click);
+			this.辺縁圧縮ToolStripMenuItem1.Click += new System.EventHandler(this.edgeCompressToolStripMenuItem_Click);
 			// 
 			// 中心圧縮ToolStripMenuItem1
 			// 
 			this.中心圧縮ToolStripMenuItem1.Name = "中心圧縮ToolStripMenuItem1";
 			this.中心圧縮ToolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
 			this.中心圧縮ToolStripMenuItem1.Text = "中心圧縮";
-			this.中心圧縮ToolStripMenuItem1.Click += new System.EventHandler(this.center1ToolStripMenuItem_Click);
+			this.中心圧縮ToolStripMenuItem1.Click += new System.EventHandler(this.centerCompressToolStripMenuItem_Click);
 			// 
 			// DownView
 			// 
@@ -688,7 +688,7 @@ namespace PhotoVvd
 			}
 		}
 
-		private void contrastSatulationToolStripMenuItem_Click(object sender, EventArgs e)
+		private void resizeSatulationToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (getBmp(true) != null)
 			{
@@ -703,7 +703,7 @@ namespace PhotoVvd
 			}
 		}
 
-		private void edgeToolStripMenuItem_Click(object sender, EventArgs e)
+		private void edgeExtendToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (getBmp(true) != null)
 			{
@@ -718,7 +718,7 @@ namespace PhotoVvd
 			}
 		}
 
-		private void edge99ToolStripMenuItem_Click(object sender, EventArgs e)
+		private void centerExtendToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (getBmp(true) != null)
 			{
@@ -733,7 +733,7 @@ namespace PhotoVvd
 			}
 		}
 
-		private void center2ToolStripMenuItem_Click(object sender, EventArgs e)
+		private void edgeCompressToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (getBmp(true) != null)
 			{
@@ -748,7 +748,7 @@ namespace PhotoVvd
 			}
 		}
 
-		private void center1ToolStripMenuItem_Click(object sender, EventArgs e)
+		private void centerCompressToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			if (getBmp(true) != null)
 			{
