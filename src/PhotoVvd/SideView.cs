@@ -354,8 +354,8 @@ namespace PhotoVvd
                 for (int i = 0; i < src.Width; i++, p += 3)
                 {
                     Module1.vvd_RGBTopInCircle(p[2], p[1], p[0]);
-                    int x = this.w_h / 2 + (int)((double)this.radius * Module1.vvd_PointInCylinder_x / Module1.vvd_RR) + this.tl_of_bottom.X;
-                    int y = (int)((double)this.tl_of_bottom.Y + (double)this.w_h - (double)this.w_h * Module1.vvd_PointInCylinder_z / Module1.vvd_depthOfCube);
+                    int x = this.w_h / 2 + (int)(this.radius * Module1.vvd_PointInCylinder_x / Module1.vvd_RR) + this.tl_of_bottom.X;
+                    int y = (int)(this.tl_of_bottom.Y + this.w_h - this.w_h * Module1.vvd_PointInCylinder_z / Module1.vvd_depthOfCube);
                     byte* q = this.data + y * this.Stride + x * 3;
                     q[0] = p[0];
                     q[1] = p[1];
@@ -403,7 +403,7 @@ namespace PhotoVvd
                         this.drawLineX(new Point(0, 0), new Point(0, 0));
                     this.curPoint = new Point(e.X, e.Y);
                     this.drawLineX(this.FirstP, this.curPoint);
-                    this.showParamInRect((double)this.FirstP.X, (double)this.FirstP.Y, (double)this.curPoint.X, (double)this.curPoint.Y, this.pv_cpx, this.pv_cpy, this.pv_cpz);
+                    this.showParamInRect(this.FirstP.X, this.FirstP.Y, this.curPoint.X, this.curPoint.Y, this.pv_cpx, this.pv_cpy, this.pv_cpz);
                     break;
             }
         }
@@ -476,7 +476,7 @@ namespace PhotoVvd
                         this.drawLineX(new Point(0, 0), new Point(0, 0));
                     this.curPoint = new Point(e.X, e.Y);
                     this.drawLineX(this.FirstP, this.curPoint);
-                    this.showParamInRect((double)this.FirstP.X, (double)this.FirstP.Y, (double)this.curPoint.X, (double)this.curPoint.Y, this.pv_cpx, this.pv_cpy, this.pv_cpz);
+                    this.showParamInRect(this.FirstP.X, this.FirstP.Y, this.curPoint.X, this.curPoint.Y, this.pv_cpx, this.pv_cpy, this.pv_cpz);
                     // The edit runs only on release and only in a drag mode; mode is reset to 0
                     // afterwards, so a second drag does nothing until a menu item is chosen again.
                     this.callVvd(this.m_Mode);
@@ -500,23 +500,22 @@ namespace PhotoVvd
             // The bitmap stays locked until UnlockBits below; an exception from the native call
             // would leave it locked, because there is no try/finally.
             BitmapData bitmapData = bitmap.LockBits(rect, ImageLockMode.ReadWrite, bitmap.PixelFormat);
-            IntPtr scan0 = bitmapData.Scan0;
-            byte* numPtr = (byte*)scan0.ToPointer();
+            byte* ptr = (byte*)bitmapData.Scan0.ToPointer();
             int stride = bitmapData.Stride;
             Point point1 = new Point((int)this.getDispParamInRect(0), (int)this.getDispParamInRect(1));
             Point point2 = new Point((int)this.getDispParamInRect(2), (int)this.getDispParamInRect(3));
             // Screen y grows downward, so subtracting from w_h turns the drag end and start into
             // heights measured up from the bottom of the frame.
-            int y1 = this.w_h - point2.Y;
-            int y2 = this.w_h - point1.Y;
+            int endHeight = this.w_h - point2.Y;
+            int startHeight = this.w_h - point1.Y;
             // Both drag heights are scaled from the w_h pixel span to the cube depth; for example
             // with w_h 160, depth 255 and tl_of_bottom.Y 8, a drag start at y 100 gives (8 + 60) *
             // 255 / 160 = 108.
-            Point point3 = new Point((int)((this.tl_of_bottom.Y + y2) * Module1.vvd_depthOfCube / this.w_h), (int)((this.tl_of_bottom.Y + y1) * Module1.vvd_depthOfCube / this.w_h));
+            Point depths = new Point((int)((this.tl_of_bottom.Y + startHeight) * Module1.vvd_depthOfCube / this.w_h), (int)((this.tl_of_bottom.Y + endHeight) * Module1.vvd_depthOfCube / this.w_h));
             // The second displayed point's screen y is turned back into a depth value counted from
             // the bottom, so a point at the top of the frame yields the full cube depth and one at
             // the bottom yields zero.
-            int num = (int)(Module1.vvd_depthOfCube - (point2.Y - this.tl_of_bottom.Y) * Module1.vvd_depthOfCube / this.w_h);
+            int endDepth = (int)(Module1.vvd_depthOfCube - (point2.Y - this.tl_of_bottom.Y) * Module1.vvd_depthOfCube / this.w_h);
             this.pv_cpx = this.getDispParamInRect(4);
             this.pv_cpy = this.getDispParamInRect(5);
             this.pv_cpz = this.getDispParamInRect(6);
@@ -526,28 +525,28 @@ namespace PhotoVvd
             // unchanged.
             if (fc == 1)
             {
-                Module1.vvd_PlusMinusValue(0, 0, point3.X, point3.Y, numPtr, bitmapData.Width, bitmapData.Height, stride);
+                Module1.vvd_PlusMinusValue(0, 0, depths.X, depths.Y, ptr, bitmapData.Width, bitmapData.Height, stride);
             }
             else if (fc == 3)
             {
-                int fp1 = (int)(Module1.vvd_depthOfCube - num);
-                Module1.vvd_PlusMinusValue(5, fp1, 0, 0, numPtr, bitmapData.Width, bitmapData.Height, stride);
+                int fp1 = (int)(Module1.vvd_depthOfCube - endDepth);
+                Module1.vvd_PlusMinusValue(5, fp1, 0, 0, ptr, bitmapData.Width, bitmapData.Height, stride);
             }
             else if (fc == 4)
             {
-                Module1.vvd_PlusMinusValue(6, num, 0, 0, numPtr, bitmapData.Width, bitmapData.Height, stride);
+                Module1.vvd_PlusMinusValue(6, endDepth, 0, 0, ptr, bitmapData.Width, bitmapData.Height, stride);
             }
             else if (fc == 5)
             {
-                Module1.vvd_PlusMinusValue(7, num, 0, 0, numPtr, bitmapData.Width, bitmapData.Height, stride);
+                Module1.vvd_PlusMinusValue(7, endDepth, 0, 0, ptr, bitmapData.Width, bitmapData.Height, stride);
             }
             else if (fc == 6)
             {
-                int fp1 = (int)(Module1.vvd_depthOfCube - num);
-                Module1.vvd_PlusMinusValue(8, fp1, 0, 0, numPtr, bitmapData.Width, bitmapData.Height, stride);
+                int fp1 = (int)(Module1.vvd_depthOfCube - endDepth);
+                Module1.vvd_PlusMinusValue(8, fp1, 0, 0, ptr, bitmapData.Width, bitmapData.Height, stride);
             }
             else if (fc == 7)
-                Module1.vvd_PlusMinusValuePartially(this.pv_cpx, this.pv_cpy, this.pv_cpz, this.pv_radius, this.pv_height, numPtr, bitmapData.Width, bitmapData.Height, stride);
+                Module1.vvd_PlusMinusValuePartially(this.pv_cpx, this.pv_cpy, this.pv_cpz, this.pv_radius, this.pv_height, ptr, bitmapData.Width, bitmapData.Height, stride);
             bitmap.UnlockBits(bitmapData);
             this.doInvalidate(true);
             this.parentShow();
@@ -661,24 +660,16 @@ namespace PhotoVvd
         {
             var diam = this.radius * 2;
             g.DrawRectangle(this.frameWorkPen, this.tl_of_bottom.X, this.tl_of_bottom.Y, diam, diam);
-            int _t1 = this.posX;
-            if (_t1 != 0 || this.posY != 0)
+            if (this.posX != 0 || this.posY != 0)
             {
-                int _t2 = this.posY;
-                g.DrawLine(this.frameWorkPen, _t1 - 5, _t2 - 5, _t1 + 5, _t2 + 5);
-                _t2 = this.posY;
-                _t1 = this.posX;
-                g.DrawLine(this.frameWorkPen, _t1 + 5, _t2 - 5, _t1 - 5, _t2 + 5);
+                g.DrawLine(this.frameWorkPen, this.posX - 5, this.posY - 5, this.posX + 5, this.posY + 5);
+                g.DrawLine(this.frameWorkPen, this.posX + 5, this.posY - 5, this.posX - 5, this.posY + 5);
             }
-            _t1 = this.posX_pinned;
             // A pin at (0,0) counts as none, matching the cleared state.
-            if (_t1 == 0 && this.posY_pinned == 0)
+            if (this.posX_pinned == 0 && this.posY_pinned == 0)
                 return;
-            int _t3 = this.posY_pinned;
-            g.DrawLine(this.frameWorkPen, _t1 - 5, _t3, _t1 + 5, _t3);
-            _t3 = this.posY_pinned;
-            _t1 = this.posX_pinned;
-            g.DrawLine(this.frameWorkPen, _t1, _t3 - 5, _t1, _t3 + 5);
+            g.DrawLine(this.frameWorkPen, this.posX_pinned - 5, this.posY_pinned, this.posX_pinned + 5, this.posY_pinned);
+            g.DrawLine(this.frameWorkPen, this.posX_pinned, this.posY_pinned - 5, this.posX_pinned, this.posY_pinned + 5);
         }
 
         public void drawLineX(Point startP, Point endP)
@@ -695,13 +686,13 @@ namespace PhotoVvd
             {
                 default:
                     g.DrawLine(this.arrowPen, this.radius * 2 + this.tl_of_bottom.X, startP.Y, this.radius * 2 + this.tl_of_bottom.X, endP.Y);
-                    int num1 = endP.Y - this.tl_of_bottom.Y;
+                    int endFromTop = endP.Y - this.tl_of_bottom.Y;
                     // The guide lines are drawn at half the drag height, at the drag height, and
                     // halfway between the drag height and the bottom.
-                    int y = num1 / 2;
+                    int y = endFromTop / 2;
                     g.DrawLine(this.guidePen, this.tl_of_bottom.X, this.tl_of_bottom.Y + y, this.radius * 2 + this.tl_of_bottom.X, this.tl_of_bottom.Y + y);
                     g.DrawLine(this.guidePen, this.tl_of_bottom.X, endP.Y, this.radius * 2 + this.tl_of_bottom.X, endP.Y);
-                    g.DrawLine(this.guidePen, this.tl_of_bottom.X, (this.w_h - num1) / 2 + (num1 + this.tl_of_bottom.Y), this.radius * 2 + this.tl_of_bottom.X, (this.w_h - num1) / 2 + (num1 + this.tl_of_bottom.Y));
+                    g.DrawLine(this.guidePen, this.tl_of_bottom.X, (this.w_h - endFromTop) / 2 + (endFromTop + this.tl_of_bottom.Y), this.radius * 2 + this.tl_of_bottom.X, (this.w_h - endFromTop) / 2 + (endFromTop + this.tl_of_bottom.Y));
                     break;
                 case 3:
                 case 4:
@@ -726,34 +717,33 @@ namespace PhotoVvd
                     }
                     break;
                 case 7:
-                    int num2;
-                    int num3;
-                    // The pinned x is the axis; the drag end is mirrored across it, so num2 is
-                    // always the left edge and num3 the right edge of a symmetric span.
+                    int left;
+                    int right;
+                    // The pinned x is the axis; the drag end is mirrored across it, so left is
+                    // always the left edge and right the right edge of a symmetric span.
                     if (endP.X > this.posX_pinned)
                     {
-                        num2 = (this.posX_pinned << 1) - endP.X;
-                        num3 = endP.X;
+                        left = (this.posX_pinned << 1) - endP.X;
+                        right = endP.X;
                     }
                     else
                     {
-                        num2 = endP.X;
-                        num3 = (this.posX_pinned << 1) - endP.X;
+                        left = endP.X;
+                        right = (this.posX_pinned << 1) - endP.X;
                     }
-                    int posYPinned = this.posY_pinned;
-                    g.DrawLine(this.guidePen, this.tl_of_bottom.X, posYPinned, num2, posYPinned);
-                    g.DrawLine(this.guidePen, num2, this.posY_pinned, this.posX_pinned, endP.Y);
-                    g.DrawLine(this.guidePen, this.posX_pinned, endP.Y, num3, this.posY_pinned);
-                    g.DrawLine(this.guidePen, num3, this.posY_pinned, this.tl_of_bottom.X + this.w_h, this.posY_pinned);
-                    int num5 = (num3 - num2) / 2;
-                    this.drawCircleBySideView(num5);
+                    g.DrawLine(this.guidePen, this.tl_of_bottom.X, this.posY_pinned, left, this.posY_pinned);
+                    g.DrawLine(this.guidePen, left, this.posY_pinned, this.posX_pinned, endP.Y);
+                    g.DrawLine(this.guidePen, this.posX_pinned, endP.Y, right, this.posY_pinned);
+                    g.DrawLine(this.guidePen, right, this.posY_pinned, this.tl_of_bottom.X + this.w_h, this.posY_pinned);
+                    int halfSpan = (right - left) / 2;
+                    this.drawCircleBySideView(halfSpan);
                     // The half span in pixels is scaled from the view radius to the cube's radius
                     // vvd_RR, and the height above the pin is scaled from w_h to the cube depth;
                     // for example 40 px of a radius of 80 with RR 128 gives 64.
-                    this.pv_radius = (double)num5 * Module1.vvd_RR / (double)this.radius;
+                    this.pv_radius = halfSpan * Module1.vvd_RR / this.radius;
                     // The result is positive when the drag ends above the pin and negative when it
                     // ends below it.
-                    this.pv_height = (double)(this.posY_pinned - endP.Y) * Module1.vvd_depthOfCube / (double)this.w_h;
+                    this.pv_height = (this.posY_pinned - endP.Y) * Module1.vvd_depthOfCube / this.w_h;
                     break;
             }
             this.drawFrame(g);
@@ -776,17 +766,13 @@ namespace PhotoVvd
 
         public void setPosOnCylinder(Color clr)
         {
-            double x = (double)clr.R;
-            double y = (double)clr.G;
-            double z = (double)clr.B;
-            Module1.vvd_RGBTopInCircle(x, y, z);
+            Module1.vvd_RGBTopInCircle(clr.R, clr.G, clr.B);
             // The colour's position in the cylinder is scaled from cube units to view pixels; x is
             // offset from the frame centre and z is flipped so greater depth sits higher on
             // screen.
-            int num1 = (int)((double)this.radius * Module1.vvd_PointInCylinder_x / Module1.vvd_RR);
-            this.posX = this.w_h / 2 + (num1 + this.tl_of_bottom.X);
-            int num2 = this.w_h;
-            this.posY = (int)((double)this.tl_of_bottom.Y + (double)num2 - (double)num2 * Module1.vvd_PointInCylinder_z / Module1.vvd_depthOfCube);
+            int x = (int)(this.radius * Module1.vvd_PointInCylinder_x / Module1.vvd_RR);
+            this.posX = this.w_h / 2 + (x + this.tl_of_bottom.X);
+            this.posY = (int)(this.tl_of_bottom.Y + this.w_h - this.w_h * Module1.vvd_PointInCylinder_z / Module1.vvd_depthOfCube);
             this.writeDetail();
             // These values are kept as a pending pick; pinPosOnCylinder copies them into pv_* only
             // when the user pins.
@@ -806,26 +792,24 @@ namespace PhotoVvd
 
         public void showParamInRect(double p1, double p2, double p3, double p4, double p5, double p6, double p7)
         {
-            int num = this.w_h;
             // Screen coordinates become cube coordinates: x relative to the frame centre, y
             // flipped and scaled from w_h to the cube depth. getDispParamInRect is the inverse.
-            double p1_1 = p1 - (double)this.tl_of_bottom.X - (double)(num / 2);
-            double p2_1 = ((double)num - (p2 - (double)this.tl_of_bottom.Y)) * Module1.vvd_depthOfCube / (double)this.w_h;
-            int w_h = this.w_h;
-            double p3_1 = p3 - (double)this.tl_of_bottom.X - (double)(w_h / 2);
-            double p4_1 = ((double)w_h - (p4 - (double)this.tl_of_bottom.Y)) * Module1.vvd_depthOfCube / (double)this.w_h;
-            this.showParam(p1_1, p2_1, p3_1, p4_1, p5, p6, p7);
+            double x1 = p1 - this.tl_of_bottom.X - this.w_h / 2;
+            double z1 = (this.w_h - (p2 - this.tl_of_bottom.Y)) * Module1.vvd_depthOfCube / this.w_h;
+            double x2 = p3 - this.tl_of_bottom.X - this.w_h / 2;
+            double z2 = (this.w_h - (p4 - this.tl_of_bottom.Y)) * Module1.vvd_depthOfCube / this.w_h;
+            this.showParam(x1, z1, x2, z2, p5, p6, p7);
         }
 
         public double getDispParamInRect(int pos)
         {
             double value = this.getDispParam(pos);
             if (pos == 0 || pos == 2)
-                return (double)this.tl_of_bottom.X + value + (double)(this.w_h / 2);
+                return this.tl_of_bottom.X + value + this.w_h / 2;
             if (pos == 1 || pos == 3)
             {
-                double h = (double)this.w_h;
-                return (double)this.tl_of_bottom.Y + (h - h * value / Module1.vvd_depthOfCube);
+                double h = this.w_h;
+                return this.tl_of_bottom.Y + (h - h * value / Module1.vvd_depthOfCube);
             }
             if (pos == 4 || pos == 5 || pos == 6)
                 return value;
@@ -855,20 +839,14 @@ namespace PhotoVvd
         {
             if (!this.valPosAct)
                 return;
-            Size size = this.pictureBox2.Size;
-            Point screen = Cursor.Position;
-            Point client1 = this.pictureBox2.PointToClient(screen);
-            int y = client1.Y;
+            int y = this.pictureBox2.PointToClient(Cursor.Position).Y;
             // The button is moved only while the cursor's y lies in pictureBox2, leaving room for
             // two button heights at the bottom.
             if (y < 0)
                 return;
-            int height1 = this.valPosBtn.Size.Height;
-            if (y > size.Height - height1 * 2)
+            if (y > this.pictureBox2.Size.Height - this.valPosBtn.Size.Height * 2)
                 return;
-            Point location = this.valPosBtn.Location;
-            Point client2 = new Point(location.X, y);
-            this.valPosBtn.Location = client2;
+            this.valPosBtn.Location = new Point(this.valPosBtn.Location.X, y);
         }
 
         private void valPosBtn_MouseUp(object sender, MouseEventArgs e)
@@ -881,21 +859,16 @@ namespace PhotoVvd
 
         public int getValPos()
         {
-            int height = this.pictureBox1.Size.Height;
-            this.height = height;
+            this.height = this.pictureBox1.Size.Height;
             // tl_of_bottom.Y is reset to a twentieth of the box height as a side effect, so
             // calling this changes where the frame is drawn.
-            this.tl_of_bottom.Y = height / 10 / 2;
-            if (0 <= this.valPosBtn.Location.Y && (double)(this.valPosBtn.Size.Height + this.valPosBtn.Location.Y) < (double)this.tl_of_bottom.Y)
-                return (int)byte.MaxValue;
-            int num = (this.valPosBtn.Location.Y + this.valPosBtn.Size.Height) * (int)byte.MaxValue;
-            Size size1 = this.pictureBox2.Size;
-            int height1 = size1.Height;
-            size1 = this.valPosBtn.Size;
-            int height2 = size1.Height;
+            this.tl_of_bottom.Y = this.height / 10 / 2;
+            if (0 <= this.valPosBtn.Location.Y && this.valPosBtn.Size.Height + this.valPosBtn.Location.Y < this.tl_of_bottom.Y)
+                return byte.MaxValue;
+            int scaledBottom = (this.valPosBtn.Location.Y + this.valPosBtn.Size.Height) * byte.MaxValue;
             // Otherwise the value falls linearly with the button's bottom edge; for example a
             // height of 180, a button of 9 and a bottom edge at 90 gives 255 - 90*255/171 = 121.
-            return (int)byte.MaxValue - num / (height1 - height2);
+            return byte.MaxValue - scaledBottom / (this.pictureBox2.Size.Height - this.valPosBtn.Size.Height);
         }
 
         private void SideView_SizeChanged(object sender, EventArgs e)
@@ -903,8 +876,7 @@ namespace PhotoVvd
             this.width = this.pictureBox1.Size.Width;
             // The button is pinned to the right edge at the top each time the size changes, which
             // discards any value position dragged earlier.
-            Point client = new Point(this.width - this.valPosBtn.Size.Width, 0);
-            this.valPosBtn.Location = client;
+            this.valPosBtn.Location = new Point(this.width - this.valPosBtn.Size.Width, 0);
         }
     }
 }
