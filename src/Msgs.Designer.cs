@@ -2,7 +2,7 @@ using System;
 
 public class Msgs : IDisposable
 {
-    public string cltiName;
+    public string cultureName;
     public System.Resources.ResXResourceSet table;
 
     public Msgs()
@@ -10,7 +10,7 @@ public class Msgs : IDisposable
 
         var myLoc = System.Globalization.CultureInfo.CurrentCulture.Name;
 
-        cltiName = myLoc;
+        cultureName = myLoc;
 
         if (myLoc == "ja-JP")
         {
